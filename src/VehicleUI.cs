@@ -79,13 +79,13 @@ public class VehicleUI : MonoBehaviour {
 		// gives 180.
 		int timeCount = 200-(GameConstant.levelNo-1)*10;
 		
-		// Integer division happens before rounding, so for 190 this is 63, not 63.33 rounded.
-		int oneStar =	Mathf.RoundToInt (timeCount/3);
+		// Divides as a float before rounding, so 190 gives 63 and 200 gives 66.67 rounded to 67.
+		int oneStar =	Mathf.RoundToInt (timeCount/3f);
 		
 		string star = string.Empty;
 		
 		// With oneStar 63: remTime up to 63 gives "1", 64 to 126 gives "2", 127 to 189 gives "3".
-		// Anything above 189 leaves star empty and writes an empty entry.
+		// Three times oneStar is never below the time left, so every win gets a star.
 		if (oneStar>=remTime) {
 			star = "1";
 		} else if ( (oneStar*2)>= remTime && oneStar<remTime ) {
@@ -157,6 +157,7 @@ public class VehicleUI : MonoBehaviour {
 		UIEventListener.Get(NextLvlBtn).onClick+=OnBtnClick;
 		UIEventListener.Get(tryAgainBtn).onClick+=OnBtnClick;
 		UIEventListener.Get(moreGameBtn).onClick+=OnBtnClick;
+		UIEventListener.Get(closeBtn).onClick+=OnBtnClick;
 		UIEventListener.Get(sndOnBtn).onClick+=OnBtnClick;
 		UIEventListener.Get(sndOffBtn).onClick+=OnBtnClick;
 		
@@ -388,7 +389,7 @@ public class VehicleUI : MonoBehaviour {
 				GameConstant.wl1 = false;
 				GameConstant.wl2 = false;
 				GameConstant.wl3 = false;
-				GameConstant.wl3 = false;
+				GameConstant.wl4 = false;
 				
 				// Receives the seconds left on the timer, which decide the star rating for the
 				// level still stored in levelNo.

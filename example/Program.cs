@@ -102,15 +102,14 @@ public static class Program {
 		return ui;
 	}
 	
-	/// <summary>Taps the active object of that name, as NGUI does; false where there is none.</summary>
-	public static bool Click (string name) {
+	/// <summary>Taps the active object of that name, as NGUI does.</summary>
+	public static void Click (string name) {
 		GameObject button = GameObject.Find (name);
 		if (button == null) {
 			Console.WriteLine ("no such button: " + name);
-			return false;
+		} else {
+			UICamera.Notify (button, "OnClick", null);
 		}
-		UICamera.Notify (button, "OnClick", null);
-		return true;
 	}
 	
 	/// <summary>Puts a finger on the wheel at x,y ("touch"), moves it there ("drag") or lifts it ("release"), as NGUI does.</summary>

@@ -114,14 +114,14 @@ public static class Program {
 	
 	/// <summary>Puts a finger on the wheel at x,y ("touch"), moves it there ("drag") or lifts it ("release"), as NGUI does.</summary>
 	public static void Finger (rotateSteer wheel, string command, float x, float y) {
-		Vector2 delta = new Vector2 (x - UICamera.lastTouchPosition.x, y - UICamera.lastTouchPosition.y);
 		if (command == "release") {
 			UICamera.Notify (wheel.gameObject, "OnPress", false);
 			return;
 		}
+		Vector2 last = UICamera.lastTouchPosition;
 		UICamera.lastTouchPosition = new Vector2 (x, y);
 		if (command == "drag") {
-			UICamera.Notify (wheel.gameObject, "OnDrag", delta);
+			UICamera.Notify (wheel.gameObject, "OnDrag", new Vector2 (x - last.x, y - last.y));
 		} else {
 			UICamera.Notify (wheel.gameObject, "OnPress", true);
 		}

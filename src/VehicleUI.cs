@@ -106,8 +106,6 @@ public class VehicleUI : MonoBehaviour {
 			
 			if (i<arrDat.Length-1) {
 			    result+="|";
-			} else {
-				result = result;
 			}
 		}
 		

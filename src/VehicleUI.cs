@@ -36,7 +36,7 @@ public class VehicleUI : MonoBehaviour {
 	public GameObject closeBtn;
 	public GameObject tryAgainBtn;
 	public GameObject NextLvlBtn;
-	private AdmobMIRETRA x;
+	private AdmobMIRETRA admob;
 	public GameObject[] obsArr;
 	public UILabel lvlTxt;
 	public UILabel popUpLvlTxt;
@@ -125,8 +125,8 @@ public class VehicleUI : MonoBehaviour {
 		
 		if (Application.platform == RuntimePlatform.Android) {
 			
-			x = (AdmobMIRETRA)GameObject.Find("AdmobMIRETRAObject").GetComponent("AdmobMIRETRA");
-			x.showBanner ();
+			admob = (AdmobMIRETRA)GameObject.Find("AdmobMIRETRAObject").GetComponent("AdmobMIRETRA");
+			admob.showBanner ();
 		}	  
 		
 		// Game mode 1 moves the gear button relative to the left pivot, any other mode relative to

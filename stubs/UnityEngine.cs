@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		public GameObject gameObject;
 		public Transform transform { get { return gameObject.transform; } }
-		public AudioSource audio { get { return GetComponent<AudioSource> (); } }
 		public T GetComponent<T> () where T : Component { return gameObject.GetComponent<T> (); }
 		public Component GetComponent (string type) { return gameObject.GetComponent (type); }
 	}
